@@ -21,7 +21,7 @@ namespace SystemArchitectureAddin
 
         internal enum enmTristate
         {
-            Unknown = 0,
+            NotSet = 0,
             True = 1,
             False = 2
         }

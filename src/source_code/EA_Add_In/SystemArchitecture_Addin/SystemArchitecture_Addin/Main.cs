@@ -205,7 +205,7 @@ namespace SystemArchitectureAddin
                     {
                         // Open the system architecture extension document
                         string strFilePath = Assembly.GetExecutingAssembly().Location;
-                        strFilePath = Path.GetDirectoryName(strFilePath) + "\\SystemArchitectureExtension.pdf";
+                        strFilePath = Path.Combine(Path.GetDirectoryName(strFilePath), "SystemArchitectureExtension.pdf");
 
                         if (!File.Exists(strFilePath))
                         {
@@ -229,7 +229,7 @@ namespace SystemArchitectureAddin
                     {
                         // Open the EULA document
                         string strFilePath = Assembly.GetExecutingAssembly().Location;
-                        strFilePath = Path.GetDirectoryName(strFilePath) + "\\Pelrelio_Software_EULA.pdf";
+                        strFilePath = Path.Combine(Path.GetDirectoryName(strFilePath), "Pelrelio_Software_EULA.pdf");
 
                         if (!File.Exists(strFilePath))
                         {
