@@ -66,6 +66,7 @@ namespace SystemArchitectureAddin.Tests
                             continue;
                         }
 
+                        // Mono's message box keeps its text in the field msgbox_text
                         FieldInfo fldText = frmDialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
                         if (fldText != null)
                         {
