@@ -58,10 +58,11 @@ namespace AddinHost
             }
             else
             {
-                XElement xmlDocumentation = XDocument.Parse(strTechnology).Root.Element("Documentation");
+                XElement xmlTechnology = XDocument.Parse(strTechnology).Root;
+                XElement xmlDocumentation = xmlTechnology.Element("Documentation");
                 Console.WriteLine("EA_OnInitializeTechnologies: " + xmlDocumentation.Attribute("id").Value + ", " + xmlDocumentation.Attribute("name").Value);
 
-                foreach (XElement xmlModel in XDocument.Parse(strTechnology).Descendants("Model"))
+                foreach (XElement xmlModel in xmlTechnology.Descendants("Model"))
                 {
                     string strLocation = xmlModel.Attribute("location").Value;
                     string strTemplate = objAddin.EA_OnRetrieveModelTemplate(objRepository, strLocation);
