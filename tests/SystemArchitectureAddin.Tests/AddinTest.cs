@@ -87,7 +87,7 @@ namespace SystemArchitectureAddin.Tests
                                 ctlField.Text = strAnswer;
                             }
                         }
-                        ((Button)frmDialog.AcceptButton).PerformClick();
+                        frmDialog.AcceptButton.PerformClick();
                     }
                 };
                 tmrAnswer.Start();
