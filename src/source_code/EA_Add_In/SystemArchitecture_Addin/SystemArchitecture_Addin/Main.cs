@@ -127,7 +127,7 @@ namespace SystemArchitectureAddin
         {
             try
             {
-                Collection c = Repository.Models;
+                _ = Repository.Models;
                 return true;
             }
             catch
